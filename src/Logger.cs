@@ -1,0 +1,55 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using System.Reflection;
+
+
+
+
+namespace RpcDND_Console
+{
+    class Logger
+    {
+        static string Filename;
+        public Logger()
+        {
+            try
+            {
+                String FileName,
+                filepath1;
+                filepath1 = Assembly.GetExecutingAssembly().Location.ToString().TrimEnd('\\');
+                FileName = filepath1.Substring(0, filepath1.LastIndexOf('\\') + 1).TrimEnd('\\');
+                Reader_writerINI Ini = new Reader_writerINI(FileName + "\\Path.INI");
+                String appPath;
+                appPath = Ini.Read("path", "Path");
+                Filename =appPath + @"RemotePCCopyPaste.txt";
+            }
+            catch (Exception)
+            { }
+        }
+        public void Write(string Str)
+        {
+            try
+            {
+                try
+                {
+                    FileInfo myFile = new FileInfo(Filename);
+                    long n = myFile.Length;
+                    if (n > 1000000)
+                    {
+                        File.Delete(Filename);
+                    }
+                }
+                catch (Exception)
+                {
+                    File.AppendAllText(Filename, "Creating File\n");
+                }
+                File.AppendAllText(Filename, String.Format("{0:dd/MM/yyyy HH:mm:ss:fff} ", DateTime.Now) + Str + "\n");
+            }
+            catch (Exception)
+            {
+            }
+
+        }
+    }
+}

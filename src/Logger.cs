@@ -10,7 +10,7 @@ namespace RpcDND_Console
 {
     class Logger
     {
-        static string Filename;
+        internal static string Filename;
         public Logger()
         {
             try

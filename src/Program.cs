@@ -9,6 +9,7 @@ namespace RpcDND_Console
     {
         static string productName = string.Empty;
         static string FileName= string.Empty;
+        static Mutex mutex;
         /// <summary>
         /// The main entry point for the application.
         /// </summary>
@@ -18,7 +19,6 @@ namespace RpcDND_Console
             bool onlyInstance = false;
             String Synccliptype = String.Empty;
             FileName = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
-            Mutex mutex;
             Logger log = new Logger();
             log.Write("FILE_COPYPASTE : MAIN : " + System.IO.Path.GetDirectoryName(FileName) + " " + System.IO.Path.GetFileName(FileName));
             if (FileName.Contains("HelpDesk"))
@@ -187,6 +187,10 @@ namespace RpcDND_Console
             bool isrunning = false;
             Process[] standardProcess = Process.GetProcessesByName(standerdexe);
             Process[] adminProcess = Process.GetProcessesByName(adminexe);
+            foreach (Process process in standardProcess)
+                process.Dispose();
+            foreach (Process process in adminProcess)
+                process.Dispose();
             try
             {
                 if (adminProcess != null && adminProcess.Length != 0)

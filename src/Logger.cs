@@ -15,11 +15,11 @@ namespace RpcDND_Console
         {
             try
             {
-                String FileName,
-                filepath1;
-                filepath1 = Assembly.GetExecutingAssembly().Location.ToString().TrimEnd('\\');
-                FileName = filepath1.Substring(0, filepath1.LastIndexOf('\\') + 1).TrimEnd('\\');
-                Reader_writerINI Ini = new Reader_writerINI(FileName + "\\Path.INI");
+                String folder,
+                assemblyPath;
+                assemblyPath = Assembly.GetExecutingAssembly().Location.ToString().TrimEnd('\\');
+                folder = assemblyPath.Substring(0, assemblyPath.LastIndexOf('\\') + 1).TrimEnd('\\');
+                Reader_writerINI Ini = new Reader_writerINI(folder + "\\Path.INI");
                 String appPath;
                 appPath = Ini.Read("path", "Path");
                 Filename =appPath + @"RemotePCCopyPaste.txt";

@@ -17,7 +17,7 @@ namespace RpcDND_Console
             {
                 String folder,
                 assemblyPath;
-                assemblyPath = Assembly.GetExecutingAssembly().Location.ToString().TrimEnd('\\');
+                assemblyPath = Assembly.GetExecutingAssembly().Location.TrimEnd('\\');
                 folder = assemblyPath.Substring(0, assemblyPath.LastIndexOf('\\') + 1).TrimEnd('\\');
                 Reader_writerINI Ini = new Reader_writerINI(folder + "\\Path.INI");
                 String appPath;
@@ -34,8 +34,7 @@ namespace RpcDND_Console
                 try
                 {
                     FileInfo myFile = new FileInfo(Filename);
-                    long n = myFile.Length;
-                    if (n > 1000000)
+                    if (myFile.Length > 1000000)
                     {
                         File.Delete(Filename);
                     }
